@@ -1,0 +1,28 @@
+using UnityEngine;
+
+public class CameraScale : MonoBehaviour {
+    
+    public Transform target;
+    float temp;
+    bool sw;
+	// Use this for initialization
+	void Start () {
+		
+	}
+	
+	// Update is called once per frame
+	void Update () {
+        if (Input.touchCount >= 2)
+        {
+            float t = Vector2.Distance(Input.GetTouch(0).position, Input.GetTouch(1).position);
+            float d = t - temp;
+            temp = t;
+            if (sw)
+            {
+                transform.localPosition = Vector3.MoveTowards(transform.position, target.position, d * Time.deltaTime /2.0f);
+            }
+            sw = true;
+        }
+        else sw = false;
+    }
+}
