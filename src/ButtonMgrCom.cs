@@ -10,7 +10,14 @@ using UI.Dialogs;
 using Pelrovel;
 
 #region Definition
-
+public enum StatusEnum { Main, Animation, Feature }
+public enum AnimateStatusEnum { Stop, Playing, Pause }
+public enum AnimateControlType { Play, Stop, Pause }
+public enum SendActionEnum { UnityReady, SelectedFeatureTag, SetSpotInfo, AnimationComplete, PlayVideo, LoadModelStatus, PlayStopStatusChange }
+public enum ActiveEnum { }
+public enum AssetBundleDevice { iOS, android, osx64, win64, webgl }
+public delegate void EventChanged(object sender, CommonEventArgs e);
+public delegate void EventAnimateChanged(object sender, AnimateEventArgs e);
 #endregion Definition
 
 public class ButtonMgrCom : MonoBehaviour {

@@ -161,7 +161,7 @@ public class LoadManager : MonoBehaviour
 		string platformStr = string.Empty;
 
 		#if UNITY_EDITOR
-		platformStr=LoadManagerhot.AssetBundlesPlatform(Application.platform);
+		platformStr=LoadManager.AssetBundlesPlatform(Application.platform);
 		#else
 		platformStr="ANDROID";
 		#endif

@@ -185,6 +185,59 @@ namespace Pelrovel
     }
 
     [Serializable]
+    public struct FeatureInfoStruct
+    {
+        public SpotsStruct[] spots;
+    }
+
+    [Serializable]
+    public struct FeatureInfoContentStruct
+    {
+    }
+
+    [Serializable]
+    public struct AnimateLanguageStruct
+    {
+        public string lang_id;
+        public AnimateLanguageDataStruct[] lang_data;
+    }
+
+    [Serializable]
+    public struct AnimateLanguageDataStruct
+    {
+        public string key_value;
+        public string value_text;
+        public int font_size;
+        public int align;
+    }
+
+    [Serializable]
+    public struct ClipsStruct
+    {
+        public string kind;
+        public string clips_name;
+    }
+
+    [Serializable]
+    public struct InitConfigStruct
+    {
+        public string model_asset_path_url;
+        public string logo_image;
+        public float machine_angle;
+        public CameraSettingStruct camera_setting;
+    }
+
+    [Serializable]
+    public struct CameraSettingStruct
+    {
+        public Vector2 camera_offset;
+        public YAxisLimitStruct y_axis_limit;
+        public DistanceStruct distance;
+        public Vector2 rotation_axis;
+        public Vector2 move_speed;
+    }
+
+    [Serializable]
     public struct SpotsStruct
     {
         public string id;
