@@ -109,6 +109,7 @@ public class MainView : MonoBehaviour
     #region event handler
 	private void ActivePlayStopButton(bool sw)
 	{
+		animateControllerButton.gameObject.SetActive(sw);
 		PlayStopImageToggleByStatus();
 	}
 
@@ -534,6 +535,7 @@ public class MainView : MonoBehaviour
 
 	private void SetFeatureShellSwitch(bool sw)
 	{
+		tagOutShellSwitch.SetActive(sw);
 	}
 
 

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using UnityEngine;
@@ -15,8 +16,38 @@ public abstract class Viewer
     protected Viewer()
     {
         Directory.SetCurrentDirectory(Root);
+        Debuger.EnableLog = false;
+        DebugConsole.IsOpen = false;
         Scene.Build(Root, Persistent);
     }
+
+    protected static void Send(string command, string data = "{}")
+    {
+        Scene.Execute("Communication ReceiveExternalMethod {\"Command\":\"" + command + "\",\"Data\":" + data + "}");
+    }
+
+    /// <summary>Loads the sample machine with the session's InitData command, edited by change.</summary>
+    protected static void LoadSample(Func<string, string> change = null)
+    {
+        string line = SessionLine("InitData");
+        Scene.Execute(change == null ? line : change(line));
+    }
+
+    /// <summary>The Data of each message sent with the command.</summary>
+    protected static Dictionary<string, object>[] Sent(string command)
+    {
+        return Host.Sent.Select(m => (Dictionary<string, object>)MiniJSON.Json.Deserialize(m))
+            .Where(m => (string)m["Command"] == command).Select(m => m["Data"] as Dictionary<string, object>).ToArray();
+    }
+
+    protected static string[] Statuses(string command)
+    {
+        return Sent(command).Select(d => (string)d["status"]).ToArray();
+    }
+
+    protected static GameObject Model { get { return MainViewController.Instance.getMainView.machineModel; } }
+
+    protected static string[] Notifications { get { return MainViewController.Instance.NotificationPanel.Notifications.ToArray(); } }
 
     static string FindRoot()
     {
@@ -26,7 +57,7 @@ public abstract class Viewer
         return dir;
     }
 
-    protected static string[] Commands { get { return Host.Sent.Select(m => (string)((System.Collections.Generic.Dictionary<string, object>)MiniJSON.Json.Deserialize(m))["Command"]).ToArray(); } }
+    protected static string[] Commands { get { return Host.Sent.Select(m => (string)((Dictionary<string, object>)MiniJSON.Json.Deserialize(m))["Command"]).ToArray(); } }
 
     /// <summary>The sample session's line, by its command name.</summary>
     protected static string SessionLine(string command)

@@ -177,9 +177,11 @@ namespace UnityEngine
 
         public static void SetMouseButton(int button, bool held) { Input.buttons[button] = held; }
 
-        /// <summary>Moves the mouse with the left button held, over the given frames, then releases it.</summary>
+        /// <summary>Moves the pointer to from, then with the left button held to to over the given frames, then releases it.</summary>
         public static void Drag(Vector2 from, Vector2 to, int frames)
         {
+            SetMouse(from, false);
+            Frame();
             SetMouse(from, true);
             Frame();
             for (int i = 1; i <= frames; i++)

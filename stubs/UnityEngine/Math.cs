@@ -159,8 +159,8 @@ namespace UnityEngine
 
         public static float Angle(Quaternion a, Quaternion b)
         {
-            float d = Math.Min(Math.Abs(Dot(Normalize(a), Normalize(b))), 1f);
-            return d > 0.999999f ? 0 : (float)Math.Acos(d) * 2 * Mathf.Rad2Deg;
+            Quaternion q = Normalize(Inverse(a) * b);
+            return (float)Math.Atan2(Math.Sqrt(q.x * q.x + q.y * q.y + q.z * q.z), Math.Abs(q.w)) * 2 * Mathf.Rad2Deg;
         }
 
         internal static Quaternion Normalize(Quaternion q)
