@@ -59,6 +59,8 @@ public class ButtonMgrCom : MonoBehaviour {
             new ExtensionFilter("All Files", "*"),
         };
         var paths = StandaloneFileBrowser.OpenFilePanel("Open File", "", extensions, false);
+        if (paths.Length > 0)
+            StartCoroutine(LoadResourceTextfile(paths[0]));
         Common.NoticeWarning("Just Unity Editor Test");
     }
 

@@ -176,7 +176,7 @@ public class MainView : MonoBehaviour
 				if(idleRotationFn == null && ConfigureManager.Instance.initData.setting_data.auto_rotation_second >= 10 &&	//啟動待機
 				   cntStatus == StatusEnum.Main)
 				{
-					idleRotationFn							=	IdleAutoRotation(ConfigureManager.Instance.autoRotationSecond);
+					idleRotationFn							=	IdleAutoRotation(ConfigureManager.Instance.initData.setting_data.auto_rotation_second);
 					StartCoroutine						(idleRotationFn);
 				}
 			}

@@ -68,8 +68,12 @@ public class iTween : MonoBehaviour
             Vector3 amount = tween.Target("amount", Vector3.zero);
             if (tween.Get("space", Space.Self) == Space.Self)
                 amount = target.transform.rotation * amount;
-            Vector3 start = target.transform.position;
-            return t => target.transform.position = start + amount * t;
+            float done = 0;
+            return t =>
+            {
+                target.transform.position += amount * (t - done);
+                done = t;
+            };
         });
     }
 
