@@ -61,11 +61,19 @@ public class AnimateRotation : MonoBehaviour {
         transform.rotation = initRotation;
     }
 	
+	bool isIncreasing;
+
+    // Deactivating the object stops the running coroutine, so the next may start.
+    void OnDisable()
+    {
+        isIncreasing = false;
+    }
+
 	void FixedUpdate () {
-        if (_isRotationSwitch)
+        if (_isRotationSwitch && !isIncreasing)
         {
-            // A new coroutine starts on every physics step while the switch is on, so several can
-            // run at once and each one rotates the object every frame.
+            // One coroutine at a time: the next starts once the running one has ended.
+            isIncreasing = true;
             StartCoroutine(this.IncreaseSpeed());
         }
     }
@@ -103,6 +111,7 @@ public class AnimateRotation : MonoBehaviour {
             yield return null;
             t += Time.deltaTime*speed_increaseSpeed;
         }
+        isIncreasing = false;
     }
 
 }

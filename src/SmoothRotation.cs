@@ -47,6 +47,23 @@ public class SmoothRotation : MonoBehaviour
 		transform.localEulerAngles = v3Rotate;
 	}
 
+	void OnEnable()
+	{
+		Behaviour.MouseMoved += OnMouseMoved;
+	}
+
+	void OnDisable()
+	{
+		Behaviour.MouseMoved -= OnMouseMoved;
+	}
+
+	/// <summary>A drag sets the turn; Rigid ramps it up and eases it out.</summary>
+	void OnMouseMoved(float xmovement, float ymovement)
+	{
+		onDrag = true;
+		axisX = -Input.GetAxis("Mouse X");
+	}
+
 	/// <summary>
 	/// With speed 6, this ramps up by 30 per second while dragging (full in 0.2 s) and down by 6
 	/// per second after release (stops in 1 s).

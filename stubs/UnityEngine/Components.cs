@@ -87,6 +87,9 @@ namespace UnityEngine
     public class AnimationClip : Object
     {
         public float length = 1;
+        /// <summary>The stand-in's plain form of the controller's transitions: the trigger that leads to
+        /// this clip's state, where it is not the clip's own name.</summary>
+        public string trigger;
     }
 
     public class RuntimeAnimatorController : Object
@@ -122,8 +125,10 @@ namespace UnityEngine
 
         public void SetTrigger(string name)
         {
-            if (Clip(name) != null)
-                Play(name, 0, 0);
+            AnimationClip clip = name == null || runtimeAnimatorController == null ? null : runtimeAnimatorController.animationClips
+                .FirstOrDefault(c => (string.IsNullOrEmpty(c.trigger) ? c.name : c.trigger) == name);
+            if (clip != null)
+                Play(clip.name, 0, 0);
         }
 
         public void Play(string stateName, int layer, float normalizedTime)
