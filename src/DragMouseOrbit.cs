@@ -19,7 +19,7 @@ public class DragMouseOrbit : MonoBehaviour
 	public float		cameraOffsetX;
 	public float		cameraOffsetY;
 	public Vector2		initRotationAxis;
-	//回到初始角度
+	// set to go back to initRotationAxis on the next frame
 	public bool			resetting;
 
 	void LateUpdate()

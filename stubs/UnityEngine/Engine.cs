@@ -103,7 +103,7 @@ namespace UnityEngine
         static void Each(string method)
         {
             foreach (Behaviour b in Behaviours())
-                if (b.enabled && !b.destroyed && b.gameObject.activeInHierarchy)
+                if (b.enabled && !b.destroyed && b.gameObject.activeInHierarchy && (!(b is MonoBehaviour) || ((MonoBehaviour)b).started))
                     b.Call(method, null);
         }
 
