@@ -10,7 +10,8 @@
 //    "children": [object, ...]}
 // Position, rotation (Euler angles) and scale are local. A component's "type" is its class name, in the
 // engine or in the scripts; its other keys set its serialized fields as JsonUtility reads them, e.g.
-//   {"type": "Animator", "runtimeAnimatorController": {"animationClips": [{"name": "Idle", "length": 1}]}}
+//   {"type": "Animator", "runtimeAnimatorController": {"animationClips": [{"name": "Idle", "length": 1},
+//       {"name": "Exterior", "length": 2, "trigger": "AnimateDemo"}]}}   (trigger: see AnimationClip)
 //   {"type": "Renderer", "sharedMaterial": {"shader": {"name": "Standard"}}}
 using System;
 using System.Collections.Generic;

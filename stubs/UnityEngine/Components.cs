@@ -45,7 +45,6 @@ namespace UnityEngine
         public Shader shader;
         public Color color = Color.white;
 
-        public Material(Shader shader) { this.shader = shader; }
         public Material(Material source)
         {
             if (source == null)

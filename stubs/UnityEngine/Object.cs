@@ -85,7 +85,6 @@ namespace UnityEngine
         internal bool isAsset;
         bool _activeSelf = true;
         public string tag = "Untagged";
-        public int layer;
 
         public GameObject() : this("New Game Object") { }
 
@@ -101,7 +100,6 @@ namespace UnityEngine
         }
 
         public Transform transform { get { return (Transform)components[0]; } }
-        public GameObject gameObject { get { return this; } }
         public bool activeSelf { get { return _activeSelf; } }
 
         public bool activeInHierarchy
@@ -198,8 +196,6 @@ namespace UnityEngine
             return Host.scene.FirstOrDefault(g => g.name == name && g.activeInHierarchy);
         }
 
-        public bool CompareTag(string tag) { return this.tag == tag; }
-
         internal GameObject Clone(Action<Transform> place)
         {
             GameObject copy = CloneTree(null, name + "(Clone)");
@@ -212,7 +208,7 @@ namespace UnityEngine
 
         GameObject CloneTree(Transform parent, string newName)
         {
-            GameObject copy = new GameObject(newName) { tag = tag, layer = layer, _activeSelf = _activeSelf };
+            GameObject copy = new GameObject(newName) { tag = tag, _activeSelf = _activeSelf };
             if (transform is RectTransform)
                 copy.transform.BecomeRect();
             copy.transform.localPosition = transform.localPosition;
@@ -311,7 +307,7 @@ namespace UnityEngine
         }
     }
 
-    public class Transform : Component, IEnumerable
+    public class Transform : Component
     {
         internal Transform parent_;
         internal List<Transform> children = new List<Transform>();
@@ -333,7 +329,6 @@ namespace UnityEngine
 
         public int childCount { get { return children.Count; } }
         public Transform GetChild(int index) { return children[index]; }
-        public IEnumerator GetEnumerator() { return children.ToList().GetEnumerator(); }
 
         public Vector3 lossyScale
         {
@@ -352,7 +347,7 @@ namespace UnityEngine
             set { localRotation = parent == null ? value : Quaternion.Inverse(parent.rotation) * Quaternion.Normalize(value); }
         }
 
-        public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
+        public Vector3 eulerAngles { get { return rotation.eulerAngles; } }
         public Vector3 localEulerAngles { get { return localRotation.eulerAngles; } set { localRotation = Quaternion.Euler(value); } }
         public Vector3 forward { get { return rotation * Vector3.forward; } }
         public Vector3 up { get { return rotation * Vector3.up; } }
@@ -391,8 +386,6 @@ namespace UnityEngine
             else if (wasRunning && !gameObject.Running)
                 gameObject.Tree().ToList().ForEach(g => g.Sleep());
         }
-
-        public Transform Find(string n) { return children.FirstOrDefault(c => c.gameObject.name == n); }
 
         public void Rotate(Vector3 eulers, Space relativeTo = Space.Self)
         {
@@ -460,8 +453,6 @@ namespace UnityEngine
             }
         }
 
-        public bool isActiveAndEnabled { get { return _enabled && gameObject.activeInHierarchy; } }
-
         internal override void Wake()
         {
             if (!awoken)
@@ -509,12 +500,6 @@ namespace UnityEngine
         public void StopCoroutine(IEnumerator routine)
         {
             coroutines.Where(c => c.routine == routine).ToList().ForEach(c => c.Stop());
-        }
-
-        public void StopCoroutine(Coroutine routine)
-        {
-            if (routine != null)
-                routine.Stop();
         }
 
         /// <summary>Stops coroutines started by name; nothing here starts one by name.</summary>

@@ -6,15 +6,9 @@ using UnityEngine.Events;
 
 namespace UnityEngine.Events
 {
-    public delegate void UnityAction();
     public delegate void UnityAction<T0>(T0 arg0);
 
-    public class UnityEvent
-    {
-        List<UnityAction> listeners = new List<UnityAction>();
-        public void AddListener(UnityAction call) { listeners.Add(call); }
-        public void Invoke() { foreach (UnityAction a in listeners.ToArray()) a(); }
-    }
+    public class UnityEvent { }
 
     public class UnityEvent<T0>
     {
@@ -44,8 +38,6 @@ namespace UnityEngine.UI
     public class Button : Behaviour
     {
         public class ButtonClickedEvent : UnityEvent { }
-
-        public ButtonClickedEvent onClick = new ButtonClickedEvent();
 
         public Image image { get { return GetComponent<Image>(); } }
     }
@@ -82,7 +74,6 @@ namespace UnityEngine.EventSystems
     public class PointerEventData : BaseEventData
     {
         public Vector2 delta;
-        public Vector2 position;
     }
 
     public interface IPointerClickHandler
