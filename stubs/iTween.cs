@@ -117,7 +117,7 @@ public class iTween : MonoBehaviour
 
     public static void Stop(GameObject target, bool includechildren)
     {
-        foreach (iTween tween in (includechildren ? target.GetComponentsInChildren<iTween>(true) : target.GetComponentsInChildren<iTween>(true).Where(t => t.gameObject == target)))
+        foreach (iTween tween in target.GetComponentsInChildren<iTween>(true).Where(t => includechildren || t.gameObject == target))
             DestroyImmediate(tween);
     }
 

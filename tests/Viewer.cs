@@ -36,7 +36,7 @@ public abstract class Viewer
     /// <summary>The Data of each message sent with the command.</summary>
     protected static Dictionary<string, object>[] Sent(string command)
     {
-        return Host.Sent.Select(m => (Dictionary<string, object>)MiniJSON.Json.Deserialize(m))
+        return Messages
             .Where(m => (string)m["Command"] == command).Select(m => m["Data"] as Dictionary<string, object>).ToArray();
     }
 
@@ -57,7 +57,9 @@ public abstract class Viewer
         return dir;
     }
 
-    protected static string[] Commands { get { return Host.Sent.Select(m => (string)((Dictionary<string, object>)MiniJSON.Json.Deserialize(m))["Command"]).ToArray(); } }
+    static IEnumerable<Dictionary<string, object>> Messages { get { return Host.Sent.Select(m => (Dictionary<string, object>)MiniJSON.Json.Deserialize(m)); } }
+
+    protected static string[] Commands { get { return Messages.Select(m => (string)m["Command"]).ToArray(); } }
 
     /// <summary>The sample session's line, by its command name.</summary>
     protected static string SessionLine(string command)

@@ -133,9 +133,10 @@ namespace UnityEngine
             return new AssetBundle { assets = list.Select(o => Build((JObject)o, null)).ToArray() };
         }
 
+        static readonly JsonSerializer serializer = JsonSerializer.Create(JsonUtility.Settings);
+
         static GameObject Build(JObject o, Transform parent)
         {
-            JsonSerializer serializer = JsonSerializer.Create(JsonUtility.Settings);
             GameObject go = new GameObject((string)o["name"] ?? "GameObject", true);
             go.tag = (string)o["tag"] ?? go.tag;
             if (parent != null)
