@@ -117,7 +117,7 @@ public static class Scene
                 Host.SetTouches(Enumerable.Range(0, int.Parse(parts[1])).Select(i => new Touch(i, new Vector2(100 * i, 100), TouchPhase.Began)).ToArray());
                 break;
             case "lang":
-                Console.WriteLine("Lang " + parts[1] + " = " + Common.Lang(parts[1]));
+                Host.Guard(() => { Console.WriteLine("Lang " + parts[1] + " = " + Common.Lang(parts[1])); return null; });
                 break;
             default:
                 Call(parts[0], parts.Length > 1 ? parts[1] : string.Empty, arg);

@@ -67,7 +67,7 @@ public class AnimateController : MonoBehaviour {
 				print("Running Animator...");
 			}
 
-			if(currentModelAnimator.enabled)
+			if(isPlaying())
 			{
 				AnimateControl(AnimateControlType.Pause);
 			}

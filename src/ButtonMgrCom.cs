@@ -60,7 +60,7 @@ public class ButtonMgrCom : MonoBehaviour {
         };
         var paths = StandaloneFileBrowser.OpenFilePanel("Open File", "", extensions, false);
         if (paths.Length > 0)
-            StartCoroutine(LoadResourceTextfile(paths[0]));
+            StartCoroutine(LoadResourceTextfile("file://" + paths[0]));
         Common.NoticeWarning("Just Unity Editor Test");
     }
 

@@ -32,7 +32,8 @@ public class ConfigureManager : MonoBehaviour {
 
             // Set Json language data
             langsData = new Dictionary<string, Dictionary<string, AnimateLanguageDataStruct>>();
-            SetLanguageData(_initData.machine_data.animate_language.lang_data, _initData.machine_data.animate_language.lang_id);
+            currentLang = _initData.machine_data.animate_language.lang_id;
+            SetLanguageData(_initData.machine_data.animate_language.lang_data, currentLang);
 
             // Set Spot datas
             spotsDict = new Dictionary<string, SpotsStruct>();

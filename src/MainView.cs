@@ -665,7 +665,7 @@ public class MainView : MonoBehaviour
 					Debuger.Log(key_val+", value_text:"+text);
 				}
 				TextMesh			txmsh	=	item.GetComponent<TextMesh>();
-				if (txmsh != null && text != string.Empty)
+				if (txmsh != null && !string.IsNullOrEmpty(text))
 				{
 					cnt	++;
 					if (aAnimateLanguageData.align >= 0)
@@ -687,7 +687,7 @@ public class MainView : MonoBehaviour
 					Debuger.Log("<"+key_val+">" + "換:" + text);
 				}else{
 					Text	txt				=	item.GetComponent<Text>();
-					if ((txt != null) && (text != string.Empty))
+					if ((txt != null) && !string.IsNullOrEmpty(text))
 					{
 						cnt	++;
 						txt.text			=	text;

@@ -96,6 +96,7 @@ public class RcvExtenalMessage : MonoBehaviour {
                 break;
             case RctCommand.ExitView:
                 Common.DebugSetNotification("Rcv [" + commandStr + "]", UI.Dialogs.eIconType.None);
+                Common.MainVC.ChangeStatus(StatusEnum.Main);
                 MainViewController.Instance.getMainView.RealDestroyModel();
                 break;
             default:

@@ -57,6 +57,17 @@ public class CommandTests : Viewer
         Assert.Equal("Beispielmaschine", title.text);
         Assert.Equal(36, title.fontSize);
         Assert.Equal(TextAlignment.Right, title.alignment);
+        Send("LanguageSet", "{\"animate_language\":{\"lang_id\":\"fr\",\"lang_data\":[]}}");
+        Assert.Equal("Beispielmaschine", title.text);
+    }
+
+    [Fact]
+    public void InitDataInAnotherLanguageTakesIt()
+    {
+        LoadSample(line => line.Replace("\"lang_id\":\"en\"", "\"lang_id\":\"zh\""));
+        Assert.Equal(new[] { "Loading", "Complete" }, Statuses("LoadModelStatus"));
+        Assert.Equal("zh", ConfigureManager.Instance.CurrentLang);
+        Assert.Equal("Sample machine", Model.GetComponentInChildren<TextMesh>().text);
     }
 
     [Fact]
@@ -174,6 +185,11 @@ public class CommandTests : Viewer
         Send("ExitView");
         Assert.True(model == null);
         Assert.Empty(GameObject.Find("TagRoot").GetComponentsInChildren<SpotObj>(true));
+        Host.Sent.Clear();
+        LoadSample();
+        Assert.Equal(new[] { "Loading", "Complete" }, Statuses("LoadModelStatus"));
+        Send("ChangeStatus", "{\"status\":\"Feature\"}");
+        Assert.NotEmpty(GameObject.Find("TagRoot").GetComponentsInChildren<SpotObj>(true));
     }
 
     [Fact]
@@ -228,6 +244,7 @@ public class CommandTests : Viewer
     [Fact]
     public void LangReadsTheMachineLanguageFile()
     {
+        Scene.Execute("lang welcome");
         Scene.Execute("ConfigureManager SetMachineData sample");
         Assert.Equal("Welcome", Common.Lang("welcome"));
         Assert.Null(Common.Lang("missing"));

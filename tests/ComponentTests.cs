@@ -203,9 +203,10 @@ public class ComponentTests : Viewer
         Assert.Null(root.GetAnimationClip("Run"));
         Assert.Equal(new[] { "Idle", "Fold" }, AnimateController.GetAnimatorInfo(model).Select(i => i.clipName));
         AnimateController.Instance.currentModelAnimator = animator;
+        AnimateController.Instance.PlayAnimate("Fold");
         AnimateController.Instance.AnimateStopPlaySwitch();
         Assert.Equal(0, Time.timeScale);
-        animator.enabled = false;
+        Assert.False(AnimateController.Instance.isPlaying());
         AnimateController.Instance.AnimateStopPlaySwitch();
         Assert.Equal(1, Time.timeScale);
         Assert.True(AnimateController.Instance.isPlaying());
