@@ -101,7 +101,8 @@ public class AnimateController : MonoBehaviour {
 				break;
 			}
 			AnimatorStateInfo info = currentModelAnimator.GetCurrentAnimatorStateInfo (0);
-			if(MainViewController.Instance.CurrentStatus != StatusEnum.Feature	
+			if(controlType == AnimateControlType.Play && lastPlayAnimateTriggerName != null
+				&& MainViewController.Instance.CurrentStatus != StatusEnum.Feature	
 				&& info.IsName(AnimateClipEnum.Idle.ToString()))
 			{
 				print("Replay Clip = " + lastPlayAnimateTriggerName);

@@ -43,7 +43,8 @@ public class ButtonMgrCom : MonoBehaviour {
         commandData.Data = saveData;
 
         string data = JsonUtility.ToJson(commandData);
-        File.WriteAllText(savePath, data);
+        if (!string.IsNullOrEmpty(savePath))
+            File.WriteAllText(savePath, data);
     }
 
 

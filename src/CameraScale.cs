@@ -19,7 +19,7 @@ public class CameraScale : MonoBehaviour {
             temp = t;
             if (sw)
             {
-                transform.localPosition = Vector3.MoveTowards(transform.position, target.position, d * Time.deltaTime /2.0f);
+                transform.position = Vector3.MoveTowards(transform.position, target.position, d * Time.deltaTime /2.0f);
             }
             sw = true;
         }

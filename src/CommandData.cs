@@ -20,7 +20,7 @@ public class CommandData {
     }
 
     protected void SetContentData(Dictionary<string, object> data) {
-        rootObject["data"] = data;
+        rootObject["Data"] = data;
     }
 
     public string getJsonString() {

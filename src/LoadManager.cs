@@ -199,7 +199,7 @@ public class LoadManager : MonoBehaviour
 	{
 		string path = string.Empty;
 
-		currentLoadNameObj = name;
+		currentLoadNameObj = fullPath;
 		Debuger.Log("StartLoadAssetBunlde:"+fullPath);
 
 		if (bundle != null && !bundle.isDone)
@@ -207,12 +207,16 @@ public class LoadManager : MonoBehaviour
             Common.DebugSetNotification("bundle.Dispose", UI.Dialogs.eIconType.None);
 		}
 
-		StartCoroutine(LoadGameObject(fullPath,callback));
+		// Kept after the start, so that the next load's LoadGameObject stops this one.
+		IEnumerator load = LoadGameObject(fullPath,callback);
+		StartCoroutine(load);
+		loadGameObjectFn = load;
 	}
 	public Dictionary<string,string> machineVersionDict;
 
 	public string currentLoadNameObj;
 	WWW bundle;
+	IEnumerator loadGameObjectFn;
 
 	IEnumerator Load(string url,int version)
 	{
@@ -241,7 +245,7 @@ public class LoadManager : MonoBehaviour
 			bundle.Dispose();
 			bundle = null;
             Common.DebugSetNotification("bundle.Dispose2", UI.Dialogs.eIconType.None);
-			StopCoroutine("LoadGameObject");
+			StopCoroutine(loadGameObjectFn);
 			yield return null;
 		}
 		bundle = new WWW(path);
@@ -292,9 +296,13 @@ public class LoadManager : MonoBehaviour
 					foreach (GameObject loadGO in allGo) {
 						if (loadGO.GetComponent<Animator> ()) {
 							callback (loadGO);
+							finded = true;
 							break;
 						}
 					}
+				}
+				if (!finded) {
+					callback (null);
 				}
 
 				yield return 0;

@@ -251,6 +251,7 @@ public class MainView : MonoBehaviour
 
 	private	bool		isLoadNewModel				=	false;
 	private	bool		isDelayLoadNewModelDone		=	false;
+	private IEnumerator	delayLoadNewModelFn;
 
 	void Update()
 	{
@@ -294,6 +295,7 @@ public class MainView : MonoBehaviour
 		Common.DebugSetNotification("RealDestroyModel unLoad:"+machineModel.name, eIconType.Information);
 		Destroy(machineModel);
 		machineModel = null;
+		Common.MainVC.eventStatusChanged -= HandleStatusChange;	// no model to change: ModelReady adds it again
 		Resources.UnloadUnusedAssets();
 		DestroySpots();
 	}
@@ -313,12 +315,13 @@ public class MainView : MonoBehaviour
 			Debuger.LogWarning("Current is Load :" + loadMgr.currentLoadNameObj + " , you can't load : " + modelPath);
 			dragMouse.resetting				=	true;
 			if (isDelayLoadNewModelDone == false)
-				StopCoroutine					("DelayLoadNewModel");
+				StopCoroutine					(delayLoadNewModelFn);
 		}
 		isLoadNewModel						=	true;
 		Debuger.Log("LoadNewModel mName:"+modelPath);
 		SendMessageMgr.Instance				.LoadModelStatus(SendMessageMgr.LoadModelEnum.Loading, 0f);
-		StartCoroutine						(DelayLoadNewModel(modelPath));
+		delayLoadNewModelFn					=	DelayLoadNewModel(modelPath);
+		StartCoroutine						(delayLoadNewModelFn);
 	}
 	IEnumerator DelayLoadNewModel(string modelPath)
 	{
@@ -430,7 +433,7 @@ public class MainView : MonoBehaviour
 		float				oldAngle		=	angle;
 		float				defLightAngle	=	30;
 
-		oldAngle	=	angle;
+		oldAngle	=	go.transform.localEulerAngles.y;
 		go.transform.localEulerAngles		=	new Vector3(0, angle, 0);
 		go.transform.position				=	Vector3.zero;
 		
@@ -477,7 +480,8 @@ public class MainView : MonoBehaviour
 		}
 		//取得模型自帶的照相機和設定值
 		modelCamera										=	machineModel.GetComponentInChildren<Camera>();
-		modelCamereFOV									=	modelCamera.fieldOfView;
+		if (modelCamera != null)
+			modelCamereFOV								=	modelCamera.fieldOfView;
 		MainViewController.Instance.modelCamera			=	modelCamera;
 		ChangeCameraSetting();
 		TrunModelLight(false);
@@ -576,7 +580,8 @@ public class MainView : MonoBehaviour
 		case StatusEnum.Main:			//一般狀態的照相
 			ResetMoveObjPosition							();
 			TrunModelLight									(false);
-			modelCamera.enabled								=	false;
+			if (modelCamera != null)
+				modelCamera.enabled							=	false;
 			MainViewController.Instance.defaultControl.enabled	=	true;
 			smRotation.useInteractive						=	true;
 			AnimateController.Instance.PlayIdle				();
@@ -588,7 +593,8 @@ public class MainView : MonoBehaviour
 			break;
 		case StatusEnum.Animation:		//摺疊動畫狀態的照相
 			TrunModelLight									(true);
-			modelCamera.enabled								=	true;
+			if (modelCamera != null)
+				modelCamera.enabled							=	true;
 			AnimateController.Instance.currentModelAnimator.enabled	=	true;
 			MainViewController.Instance.defaultControl.enabled	=	false;
 			smRotation.useInteractive						=	false;
@@ -601,7 +607,8 @@ public class MainView : MonoBehaviour
 			break;
 		case StatusEnum.Feature:		//feature狀態的照相
 			TrunModelLight									(false);
-			modelCamera.enabled								=	false;
+			if (modelCamera != null)
+				modelCamera.enabled							=	false;
 			MainViewController.Instance.defaultControl.enabled	=	true;
 			AnimateController.Instance.PlayIdle				();
 			smRotation.useInteractive						=	true;

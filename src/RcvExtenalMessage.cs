@@ -23,7 +23,7 @@ public class RcvExtenalMessage : MonoBehaviour {
         DebugConsole.Log(jsonString);
         string dataStr = Json.Serialize(dataSet);
 
-        RctCommand commpathCommand = (RctCommand)Enum.Parse(typeof(RctCommand), commandStr);
+        RctCommand commpathCommand = Enum.IsDefined(typeof(RctCommand), commandStr) ? (RctCommand)Enum.Parse(typeof(RctCommand), commandStr) : (RctCommand)(-1);
         switch (commpathCommand) {
             case RctCommand.InitData:
 
@@ -90,6 +90,10 @@ public class RcvExtenalMessage : MonoBehaviour {
                 SwitchModeShowFeature();
                 break;
             case RctCommand.PlayVideo:
+                if (!dataSet.ContainsKey("path")) {
+                    Debug.LogWarning("請檢查Command 和參數名稱是否正確！Commond:" + commandStr);
+                    return;
+                }
                 string fullPath = (string)dataSet["path"];
                 Common.DebugSetNotification("Rcv [" +commandStr + "] pars:" + fullPath, UI.Dialogs.eIconType.None);
                 PlayVideo(fullPath);

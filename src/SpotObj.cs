@@ -48,7 +48,16 @@ public class SpotObj : MonoBehaviour,IPointerClickHandler{
 		}
 	}
 
+    private int clickedFrame = -1;
+
+    /// <summary>
+    /// OnPointerClick and OnMouseUp can both report the same click; it counts once a frame.
+    /// </summary>
     private void ExecClickhandler() {
+        if (clickedFrame == Time.frameCount) {
+            return;
+        }
+        clickedFrame = Time.frameCount;
         if (EventClickedHandler != null) {
             // Listeners are told before the state toggles, so IsClicked still holds the previous
             // state during the event.
@@ -153,7 +162,8 @@ public class SpotObj : MonoBehaviour,IPointerClickHandler{
             iTween.Stop(this.gameObject);
             iTween.MoveTo(this.gameObject,
                 iTween.Hash(
-                    "y", this.spotInfo.position.y
+                    "y", this.spotInfo.position.y,
+                    "islocal", true
             ));
 		}
 	}

@@ -114,7 +114,7 @@ public class SpotPositionController : MonoBehaviour {
 
 	public void ResetSpotValue() {
 		if (displayObj) {
-			iTween.MoveTo (displayObj, iTween.Hash ("position", selectedSpot.position, "easeType", "easeOutBack", "time", 0.3f));  
+			iTween.MoveTo (displayObj, iTween.Hash ("position", selectedSpot.position, "islocal", true, "easeType", "easeOutBack", "time", 0.3f));  
 			iTween.ScaleTo (displayObj, iTween.Hash ("scale", selectedSpot.scaleSize, "easeType", "easeOutBack", "time", 0.3f));
 			posX.SetValue (selectedSpot.position.x);
 			posY.SetValue (selectedSpot.position.y);

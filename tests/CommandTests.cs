@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using UnityEngine;
@@ -20,6 +21,7 @@ public class CommandTests : Viewer
         Assert.Equal(6, orbit.distance);
         Assert.Equal(60, orbit.yMaxLimit);
         Assert.Equal(Model.transform, orbit.target);
+        Assert.Equal(30, GameObject.Find("TagRoot").transform.eulerAngles.y, 3);
         Assert.Equal(40, MainViewController.Instance.modelCamera.fieldOfView);
         Assert.Equal(new[] { "spot1", "spot2" }, ConfigureManager.Instance.spotsDict.Keys.ToArray());
         Assert.True(ConfigureManager.Instance.isEditorMode);
@@ -35,6 +37,42 @@ public class CommandTests : Viewer
         Assert.True(first == null);
         Assert.Equal("OtherMachine(Clone)", Model.name);
         Assert.Single(GameObject.Find("machineObj").GetComponentsInChildren<Animator>());
+
+        RcvExtenalMessage communication = GameObject.Find("Communication").GetComponent<RcvExtenalMessage>();
+        communication.ReceiveExternalMethod(SessionLine("InitData").Split(new[] { ' ' }, 3)[2]);
+        Host.Run(0.2f);
+        communication.ReceiveExternalMethod(SessionLine("InitData").Split(new[] { ' ' }, 3)[2]);
+        Host.Run(2);
+        Assert.Single(GameObject.Find("machineObj").GetComponentsInChildren<Animator>());
+    }
+
+    [Fact]
+    public void ALoadStopsTheLoadBeforeIt()
+    {
+        LoadManager loader = GameObject.Find("LoadMgr").GetComponent<LoadManager>();
+        List<string> loaded = new List<string>();
+        LoadManager.Callback callback = go => loaded.Add(go.name);
+        loader.StartLoadAssetBunlde("example/Data/Machines/sample.asset", callback);
+        Host.Frame();
+        loader.StartLoadAssetBunlde("example/Data/Machines/sample.asset", callback);
+        Host.Run(1);
+        Assert.Equal(new[] { "SampleMachine", "SampleMachine" }, loaded);
+        Assert.Empty(Host.Exceptions);
+    }
+
+    [Fact]
+    public void InitDataOfAModelWithoutACameraCompletes()
+    {
+        string file = Path.Combine(Persistent, "no-camera.asset");
+        Directory.CreateDirectory(Persistent);
+        File.WriteAllLines(file, File.ReadAllLines(Path.Combine(Root, "example", "Data", "Machines", "sample.asset")).Where(l => !l.Contains("ModelCamera")));
+        LoadSample(line => line.Replace("example/Data/Machines/sample.asset", file));
+        Assert.Equal(new[] { "Loading", "Complete" }, Statuses("LoadModelStatus"));
+        Send("ChangeStatus", "{\"status\":\"Feature\"}");
+        Assert.NotEmpty(GameObject.Find("TagRoot").GetComponentsInChildren<SpotObj>(true));
+        Send("ChangeStatus", "{\"status\":\"Animation\"}");
+        Send("ChangeStatus", "{\"status\":\"Main\"}");
+        Assert.Empty(Host.Exceptions);
     }
 
     [Theory]
@@ -186,6 +224,7 @@ public class CommandTests : Viewer
         Assert.True(model == null);
         Assert.Empty(GameObject.Find("TagRoot").GetComponentsInChildren<SpotObj>(true));
         Host.Sent.Clear();
+        Send("ChangeStatus", "{\"status\":\"Feature\"}");
         LoadSample();
         Assert.Equal(new[] { "Loading", "Complete" }, Statuses("LoadModelStatus"));
         Send("ChangeStatus", "{\"status\":\"Feature\"}");

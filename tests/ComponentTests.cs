@@ -112,12 +112,15 @@ public class ComponentTests : Viewer
     public void CameraScaleMovesTowardTargetOnPinch()
     {
         Transform target = new GameObject("Target").transform;
-        CameraScale scale = Make<CameraScale>(c => { c.target = target; c.transform.position = new Vector3(0, 0, -10); });
+        Transform rig = new GameObject("Rig").transform;
+        target.position = rig.position = Vector3.up;
+        CameraScale scale = Make<CameraScale>(c => { c.target = target; c.transform.SetParent(rig); c.transform.position = new Vector3(0, 1, -10); });
         Host.SetTouches(new Touch(0, new Vector2(100, 100), TouchPhase.Moved), new Touch(1, new Vector2(200, 100), TouchPhase.Moved));
         Host.Frame();
         Host.SetTouches(new Touch(0, new Vector2(100, 100), TouchPhase.Moved), new Touch(1, new Vector2(400, 100), TouchPhase.Moved));
         Host.Frame();
         Assert.Equal(-10 + 200 * Host.FrameTime / 2, scale.transform.position.z, 4);
+        Assert.Equal(1, scale.transform.position.y, 4);
     }
 
     [Fact]

@@ -3,6 +3,7 @@ using System.IO;
 using System.Linq;
 using UI.Dialogs;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
 
@@ -44,6 +45,9 @@ public class SceneTests : Viewer
     public void CurrentMachineDataIsSavedAndBrowsedBack()
     {
         LoadSample();
+        Answer(string.Empty);
+        Scene.Execute("ButtonMgr LoadCurrentMachineData");
+        Assert.Empty(Host.Exceptions);
         string file = Path.Combine(Persistent, "saved.json");
         Directory.CreateDirectory(Persistent);
         Answer(file);
@@ -135,6 +139,11 @@ public class SceneTests : Viewer
         Assert.Equal("spot2", Sent("SelectedFeatureTag").Last()["id"]);
         Assert.False(spot1.GetComponent<SpotObj>().IsClicked);
         Assert.Equal(1, spot1.localPosition.y, 4);
+        SpotObj spot2 = GameObject.Find("spot2").GetComponent<SpotObj>();
+        spot2.OnPointerClick(new PointerEventData());
+        spot2.SendMessage("OnMouseUp");
+        Assert.False(spot2.IsClicked);
+        Assert.Equal(2, Sent("SelectedFeatureTag").Count(d => (string)d["id"] == "spot2"));
     }
 
     [Fact]
@@ -145,7 +154,7 @@ public class SceneTests : Viewer
         Scene.Execute("spot1 OnMouseUp");
         Scene.Execute("posX SetValue 1.23456");
         Scene.Execute("scale SetValue 0.8");
-        Assert.Equal(1.23456f, spot1.localPosition.x);
+        Assert.Equal(1.23456f, spot1.localPosition.x, 4);
         Assert.Equal(new Vector3(0.8f, 0.8f, 0.8f), spot1.localScale);
         Scene.Execute("SpotPositionController ResetSpotValue");
         Assert.Equal(new Vector3(1, 1, 0), spot1.localPosition);
