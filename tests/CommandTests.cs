@@ -39,9 +39,10 @@ public class CommandTests : Viewer
         Assert.Single(GameObject.Find("machineObj").GetComponentsInChildren<Animator>());
 
         RcvExtenalMessage communication = GameObject.Find("Communication").GetComponent<RcvExtenalMessage>();
-        communication.ReceiveExternalMethod(SessionLine("InitData").Split(new[] { ' ' }, 3)[2]);
+        string initData = SessionLine("InitData").Split(new[] { ' ' }, 3)[2];
+        communication.ReceiveExternalMethod(initData);
         Host.Run(0.2f);
-        communication.ReceiveExternalMethod(SessionLine("InitData").Split(new[] { ' ' }, 3)[2]);
+        communication.ReceiveExternalMethod(initData);
         Host.Run(2);
         Assert.Single(GameObject.Find("machineObj").GetComponentsInChildren<Animator>());
     }
