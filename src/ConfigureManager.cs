@@ -53,8 +53,8 @@ public class ConfigureManager : MonoBehaviour {
 
             // 取得App Setting
             ConfigureManager.Instance.autoRotationSecond = _initData.setting_data.auto_rotation_second;
-            isEditorMode = _initData.setting_data.editor_mode == 1 ? true : false;
-            Debuger.EnableLog = _initData.setting_data.debug_mode == 1 ? true : false;
+            isEditorMode = _initData.setting_data.editor_mode == 1;
+            Debuger.EnableLog = _initData.setting_data.debug_mode == 1;
         }
     }
     

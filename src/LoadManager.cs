@@ -266,7 +266,7 @@ public class LoadManager : MonoBehaviour
 				}
 
 				Debuger.LogWarning("[Can't Load Model]: Error Message:"+bundle.error);
-				if((bool)bundle.assetBundle)
+				if(bundle.assetBundle)
 				{bundle.assetBundle.Unload(false);}
 				callback(null);
 				yield return null;
@@ -306,7 +306,7 @@ public class LoadManager : MonoBehaviour
 				}
 
 				yield return 0;
-				if((bool)bundle.assetBundle)
+				if(bundle.assetBundle)
 				{bundle.assetBundle.Unload(false);}
 
 				bundle=null;
@@ -315,7 +315,7 @@ public class LoadManager : MonoBehaviour
 			{
 				Common.NoticeWarning("Bundle assetBundle is NULL errMsg:"+bundle.error);
 				callback(null);
-				if((bool)bundle.assetBundle)
+				if(bundle.assetBundle)
 				{bundle.assetBundle.Unload(false);}
 				yield return 0;
 				bundle=null;

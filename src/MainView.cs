@@ -789,7 +789,7 @@ public class MainView : MonoBehaviour
 			int localMode = isCurrentTurnOffShell? 1:0;
 			SpotsStruct			theCurrentSpot				=	featureInfo.spots[i];
 			{
-				GameObject			go						=	Instantiate(spotObject) as GameObject;
+				GameObject			go						=	Instantiate(spotObject);
 				go.tag										=	"Spot";
 				SpotObj				spot					=	go.GetComponent<SpotObj>();
 				go					.name					=	theCurrentSpot.id;
@@ -976,7 +976,7 @@ public class MainView : MonoBehaviour
 					case TextAlignment.Center:	animateLanguageData.lang_data[i].align	=	1;		break;
 					case TextAlignment.Right:	animateLanguageData.lang_data[i].align	=	2;		break;
 				}
-				animateLanguageData.lang_data[i].font_size	=	(int)(item.fontSize);
+				animateLanguageData.lang_data[i].font_size	=	item.fontSize;
 				animateLanguageData.lang_data[i].key_value	=	key_val;
 				animateLanguageData.lang_data[i].value_text	=	text;
 			}

@@ -141,7 +141,7 @@ public class SpotPositionController : MonoBehaviour {
 	/// </summary>
 	public static float Round(float value, int digits)
 	{
-		float mult = Mathf.Pow(10.0f, (float)digits);
+		float mult = Mathf.Pow(10.0f, digits);
 		return Mathf.Round(value * mult) / mult;
 	}
 }
