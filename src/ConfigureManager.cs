@@ -119,14 +119,13 @@ public class ConfigureManager : MonoBehaviour {
     IEnumerator GetWWWLanguage(string jsonName) {
 
         string path = System.IO.Path.Combine(assetPathnew, "Languages/" + "lang_" + jsonName + ".xml");
-        string url = path;
 
         Debuger.Log("GetWWWLanguage path:" + path);
         Dictionary<string, string> headers = new Dictionary<string, string>();
         byte[] toEncodeAsBytes = System.Text.Encoding.UTF8.GetBytes("<USERNAME>" + ":" + "<PASSWORD>");
         string base64 = System.Convert.ToBase64String(toEncodeAsBytes);
         headers["Authorization"] = "Basic " + base64;
-        WWW www = new WWW(url, null, headers) ;
+        WWW www = new WWW(path, null, headers) ;
 
         yield return www;//開始執行Coroutine(協程)并且將每一幀的Updata完成時返回
 

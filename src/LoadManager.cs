@@ -197,8 +197,6 @@ public class LoadManager : MonoBehaviour
 
 	public void StartLoadAssetBunlde(string fullPath,Callback callback)
 	{
-		string path = string.Empty;
-
 		currentLoadNameObj = fullPath;
 		Debuger.Log("StartLoadAssetBunlde:"+fullPath);
 

@@ -122,7 +122,6 @@ public class MainView : MonoBehaviour
 		SmoothRotation			smRotation	=	machineObj.GetComponent<SmoothRotation>();
 		smRotation.autoRotation				=	sw;
 		smRotation.autoRotationSpeed		=	speed;
-		StatusEnum cntStatus = MainViewController.Instance.CurrentStatus;
 		PlayStopImageToggleByStatus();
 	}
 
@@ -907,8 +906,7 @@ public class MainView : MonoBehaviour
 	public	InitData	LoadCurrentMachineData()
 	{
 	
-		InitData id												=	new InitData();
-		id														=	ConfigureManager.Instance.initData;
+		InitData id												=	ConfigureManager.Instance.initData;
 		MachineData				machine_data					=	ConfigureManager.Instance.initData.machine_data;
 		machine_data.machine_id									=	Regex.Replace(machineModel.name, @"\(Clone\)", string.Empty);
 		// camera

@@ -54,9 +54,6 @@ public class MainViewController : MonoBehaviour
         isOpenDebugPanel = false;
         debug_Panel_Buttons.SetActive(false);
 
-        isOpenDebugPanel = false;
-        debug_Panel_Buttons.SetActive(false);
-
         if (Application.bundleIdentifier == "com.pelrovel.vinUnity")
         {
             isOpenDebugPanel = true;

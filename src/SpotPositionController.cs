@@ -104,10 +104,8 @@ public class SpotPositionController : MonoBehaviour {
 
 	void SliderScaleChangeValue() {
 		if (displayObj) {
-			Vector3 sz = displayObj.transform.localScale;
 			// Writes the one slider value to all three axes.
-			sz = new Vector3 (scale.slider.value,scale.slider.value,scale.slider.value);
-			displayObj.transform.localScale = sz;
+			displayObj.transform.localScale = new Vector3 (scale.slider.value,scale.slider.value,scale.slider.value);
 
 		}
 	}
