@@ -3,7 +3,7 @@ using UnityEngine;
 public class CameraScale : MonoBehaviour {
     
     public Transform target;
-    float temp;
+    float lastDistance;
     bool sw;
 	// Use this for initialization
 	void Start () {
@@ -15,8 +15,8 @@ public class CameraScale : MonoBehaviour {
         if (Input.touchCount >= 2)
         {
             float t = Vector2.Distance(Input.GetTouch(0).position, Input.GetTouch(1).position);
-            float d = t - temp;
-            temp = t;
+            float d = t - lastDistance;
+            lastDistance = t;
             if (sw)
             {
                 transform.position = Vector3.MoveTowards(transform.position, target.position, d * Time.deltaTime /2.0f);

@@ -58,7 +58,7 @@ class ACT_TouchedFeatureSpot : CommandData {
 
 class ACT_SetSpotInfo : CommandData {
     public ACT_SetSpotInfo(SpotsStruct data) {
-        Init(SendActionEnum.SetSpotInfo, data.AsDictionary2());
+        Init(SendActionEnum.SetSpotInfo, data.AsDictionary());
         
     }
 }

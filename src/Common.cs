@@ -71,7 +71,7 @@ public static class Extns {
         return result;
     }
 
-    public static System.Collections.Generic.Dictionary<string, object> AsDictionary2<T>(this T source) {
+    public static System.Collections.Generic.Dictionary<string, object> AsDictionary<T>(this T source) {
         return MiniJSON.Json.Deserialize(JsonUtility.ToJson(source)) as System.Collections.Generic.Dictionary<string, object>;
     }
 }

@@ -36,7 +36,7 @@ public class MainView : MonoBehaviour
 
 	#region text
 	private TextMesh[] 											texts;
-	private Dictionary<string, Pelrovel.AnimateLanguageDataStruct>	textDfuData;
+	private Dictionary<string, Pelrovel.AnimateLanguageDataStruct>	textDefaultData;
 	#endregion
 
 	private bool				remeberAutoRot			=	true;
@@ -82,7 +82,7 @@ public class MainView : MonoBehaviour
 		QualitySettings.vSyncCount					=	0;
 		Application.targetFrameRate					=	60;
 		texts 										=	FindObjectsOfType<TextMesh>();
-		textDfuData									=	new Dictionary<string, Pelrovel.AnimateLanguageDataStruct>();
+		textDefaultData									=	new Dictionary<string, Pelrovel.AnimateLanguageDataStruct>();
 		ConfigureManager.Instance.eventLanguageChanged			+=	HandleLanguaged;
 		ConfigureManager.Instance.eventMachineChanged			+=	EventHandleMachineChange;
 		MainViewController mainVc					=	Common.MainVC;
@@ -339,7 +339,7 @@ public class MainView : MonoBehaviour
 		Destroy(machineModel);
 		modelCamera							=	null;
 		MainViewController.Instance.defaultControl.enabled	=	true;
-		textDfuData.Clear();
+		textDefaultData.Clear();
 	}
 
 	public	void TrunModelLight(bool sw)
@@ -640,7 +640,7 @@ public class MainView : MonoBehaviour
 		missLanguage.Clear();
 		texts 										=	gameObject.GetComponentsInChildren<TextMesh>(true);
                                                            
-		if (textDfuData.Count == 0)
+		if (textDefaultData.Count == 0)
 		{
 			foreach (TextMesh item in texts)
 			{
@@ -649,7 +649,7 @@ public class MainView : MonoBehaviour
 				aAnimateLanguageData.align			=	(int)item.alignment;
 				aAnimateLanguageData.key_value		=	item.gameObject.name;
 				aAnimateLanguageData.value_text		=	item.text;
-				textDfuData[item.gameObject.name]	=	aAnimateLanguageData;
+				textDefaultData[item.gameObject.name]	=	aAnimateLanguageData;
 			}
 		}
 		
@@ -677,16 +677,16 @@ public class MainView : MonoBehaviour
 					if (aAnimateLanguageData.align >= 0)
 					{
 						txmsh.alignment		=	(TextAlignment)aAnimateLanguageData.align;
-					}else if (textDfuData.ContainsKey(key_val))
+					}else if (textDefaultData.ContainsKey(key_val))
 					{
-						txmsh.alignment		=	(TextAlignment)textDfuData[key_val].align;
+						txmsh.alignment		=	(TextAlignment)textDefaultData[key_val].align;
 					}
 					if (aAnimateLanguageData.font_size > 0)
 					{
 						txmsh.fontSize		=	aAnimateLanguageData.font_size;
-					}else if (textDfuData.ContainsKey(key_val))
+					}else if (textDefaultData.ContainsKey(key_val))
 					{
-						txmsh.fontSize		=	textDfuData[key_val].font_size;
+						txmsh.fontSize		=	textDefaultData[key_val].font_size;
 					}
 					txmsh.text 				=	text;
 					

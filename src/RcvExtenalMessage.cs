@@ -23,8 +23,8 @@ public class RcvExtenalMessage : MonoBehaviour {
         DebugConsole.Log(jsonString);
         string dataStr = Json.Serialize(dataSet);
 
-        RctCommand commpathCommand = Enum.IsDefined(typeof(RctCommand), commandStr) ? (RctCommand)Enum.Parse(typeof(RctCommand), commandStr) : (RctCommand)(-1);
-        switch (commpathCommand) {
+        RctCommand command = Enum.IsDefined(typeof(RctCommand), commandStr) ? (RctCommand)Enum.Parse(typeof(RctCommand), commandStr) : (RctCommand)(-1);
+        switch (command) {
             case RctCommand.InitData:
 
                 Common.DebugSetNotification("Rcv [" + commandStr + "]", UI.Dialogs.eIconType.None);

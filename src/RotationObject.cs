@@ -97,7 +97,7 @@ public class RotationObject : MonoBehaviour {
         direction.Normalize();
         // A dot product of at least 0.5 with up, or at most -0.5, means the drag is within 60
         // degrees of vertical. Anything else counts as horizontal.
-        float dotInt = Vector3.Dot(direction, Vector3.up);
+        float dot = Vector3.Dot(direction, Vector3.up);
      
 
         // Moves under 9 pixels are ignored and v3Pos stays put, so small moves add up until they
@@ -115,21 +115,21 @@ public class RotationObject : MonoBehaviour {
         {
         }
 
-        if (dotInt >= 0.5)
+        if (dot >= 0.5)
         {
            
             isVertical = true;
         }
 
-        else if (dotInt <= -0.5)
+        else if (dot <= -0.5)
         {
             isVertical = true;
         }
         else
         {
 
-            dotInt = Vector3.Dot(direction, Vector3.right);
-            if (dotInt >= 0.5)
+            dot = Vector3.Dot(direction, Vector3.right);
+            if (dot >= 0.5)
             {
                 isVertical = false;
             }
