@@ -5,7 +5,7 @@ using UnityEngine;
 using UnityStandardAssets.ImageEffects;
 using Xunit;
 
-/// <summary>The Android app's commands (C1 to C9) and other calls (H1 to H5).</summary>
+/// <summary>The Android app's commands and other calls.</summary>
 public class CommandTests : Viewer
 {
     static Renderer Body { get { return Model.GetComponentsInChildren<Renderer>(true)[0]; } }

@@ -5,7 +5,7 @@ using UnityEngine;
 using UnityEngine.EventSystems;
 using Xunit;
 
-/// <summary>The components that the engine runs (E1 to E15), on objects in the example's scene.</summary>
+/// <summary>The components that the engine runs, on objects in the example's scene.</summary>
 public class ComponentTests : Viewer
 {
     /// <summary>An object with the component, its fields set as a scene file would before it wakes.</summary>
@@ -252,7 +252,7 @@ public class ComponentTests : Viewer
     }
 
     [Fact]
-    public void HelpersTheJobsRestOn()
+    public void SharedHelpers()
     {
         Assert.Same(Singleton<List<int>>.Instance, Singleton<List<int>>.Instance);
         DictionaryOfStringAndInt dict = new DictionaryOfStringAndInt { { "a", 1 }, { "b", 2 } };

@@ -7,7 +7,7 @@ using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>Scene buttons and panels (U1 to U13), as lines on the example's input.</summary>
+/// <summary>Scene buttons and panels, as lines on the example's input.</summary>
 public class SceneTests : Viewer
 {
     static SmoothRotation Machine { get { return GameObject.Find("machineObj").GetComponent<SmoothRotation>(); } }
