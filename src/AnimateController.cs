@@ -163,8 +163,7 @@ public class AnimateController : MonoBehaviour {
 			time = ac.animationClips[i].length;
 			Debuger.Log("GetAnimatorInfo Clip Name: " + ac.animationClips[i].name + ", time:" + time);
 			AnimatorInfoStruct info = new AnimatorInfoStruct();
-			string temp = ac.animationClips[i].name.ToUpper();
-			if(temp == "IDEL")
+			if(ac.animationClips[i].name.ToUpper() == "IDEL")
 			{
 				info.clipName = "Idle";
 			}

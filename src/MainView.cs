@@ -785,7 +785,6 @@ public class MainView : MonoBehaviour
 			}
 		}
 		for(int i=0;i<spotCnt;i++){
-			int localMode = isCurrentTurnOffShell? 1:0;
 			SpotsStruct			theCurrentSpot				=	featureInfo.spots[i];
 			{
 				GameObject			go						=	Instantiate(spotObject);
