@@ -7,8 +7,8 @@ namespace Pelrovel
     {
         protected void Serial(Dictionary<string, object> dict)
         {
-            FieldInfo[] pinfor = GetType().GetFields();
-            foreach (FieldInfo rp in pinfor)
+            FieldInfo[] fields = GetType().GetFields();
+            foreach (FieldInfo rp in fields)
             {
                 Debuger.Log("rp.Name:" + rp.Name);
             }
