@@ -82,7 +82,7 @@ public class MainView : MonoBehaviour
 		QualitySettings.vSyncCount					=	0;
 		Application.targetFrameRate					=	60;
 		texts 										=	FindObjectsOfType<TextMesh>();
-		textDefaultData									=	new Dictionary<string, Pelrovel.AnimateLanguageDataStruct>();
+		textDefaultData								=	new Dictionary<string, Pelrovel.AnimateLanguageDataStruct>();
 		ConfigureManager.Instance.eventLanguageChanged			+=	HandleLanguaged;
 		ConfigureManager.Instance.eventMachineChanged			+=	EventHandleMachineChange;
 		MainViewController mainVc					=	Common.MainVC;
@@ -429,10 +429,9 @@ public class MainView : MonoBehaviour
 		go.name 				=	ConfigureManager.Instance.initData.machine_data.machine_name;
 		Common.DebugSetNotification("LoadedGameObject Done:"+go.name, eIconType.None);
 		float				angle			=	ConfigureManager.Instance.initData.machine_data.init_config.machine_angle;
-		float				oldAngle		=	angle;
+		float				oldAngle		=	go.transform.localEulerAngles.y;
 		float				defLightAngle	=	30;
 
-		oldAngle	=	go.transform.localEulerAngles.y;
 		go.transform.localEulerAngles		=	new Vector3(0, angle, 0);
 		go.transform.position				=	Vector3.zero;
 		
